@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 using System.Windows.Forms;
 
@@ -113,12 +114,11 @@ namespace SZCA
         {
             int num = frm.szca.SZCA_GetSealCount();
             Dictionary<string, string> sign = null;
-            // Field values are concatenated without escaping, so a quote or backslash in seal or
-            // certificate data ends up verbatim in the JSON text.
+            // Backslashes and quotes in the field values are escaped, so the JSON text stays valid.
             string retJson = "[";
             for (int i = 0; i < num; i++)
             {
-                sign = GetSignInfo(i);
+                sign = GetSignInfo(i).ToDictionary(p => p.Key, p => p.Value.Replace("\\", "\\\\").Replace("\"", "\\\""));
                 retJson += "{\"印章名称\":\"" + sign["印章名称"] + "\",\"公司名称\":\"" + sign["公司名称"] + "\",\"证书名称\":\"" + sign["证书名称"] + "\",\"证书序列号\":\"" + sign["证书序列号"] + "\",\"证书数据\":\"" + sign["证书数据"] + "\",\"盖章时间\":\"" + sign["盖章时间"] + "\"}";
                 // The comma goes between entries only; with zero seals the result is "[]".
                 if (i != num - 1)
