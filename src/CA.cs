@@ -45,7 +45,7 @@ namespace SZCA
                 // The resource name is the namespace plus "ca.bmp", so renaming the namespace
                 // breaks the lookup.
                 myFile = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(string.Format("{0}.{1}", theClass.Namespace, "ca.bmp"));
-                myIcon = Image.FromStream(myFile);
+                myIcon = new Bitmap(Image.FromStream(myFile));
                 myFile.Close();
                 return myIcon;
             }
