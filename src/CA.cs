@@ -39,13 +39,11 @@ namespace SZCA
         {
             get
             {
-                Image myIcon = null;
                 System.Type theClass = System.Reflection.MethodBase.GetCurrentMethod().DeclaringType;
-                System.IO.Stream myFile = null;
                 // The resource name is the namespace plus "ca.bmp", so renaming the namespace
                 // breaks the lookup.
-                myFile = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(string.Format("{0}.{1}", theClass.Namespace, "ca.bmp"));
-                myIcon = new Bitmap(Image.FromStream(myFile));
+                System.IO.Stream myFile = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(string.Format("{0}.{1}", theClass.Namespace, "ca.bmp"));
+                Image myIcon = new Bitmap(Image.FromStream(myFile));
                 myFile.Close();
                 return myIcon;
             }
@@ -113,12 +111,11 @@ namespace SZCA
         public string GetSignList()
         {
             int num = frm.szca.SZCA_GetSealCount();
-            Dictionary<string, string> sign = null;
             // Backslashes and quotes in the field values are escaped, so the JSON text stays valid.
             string retJson = "[";
             for (int i = 0; i < num; i++)
             {
-                sign = GetSignInfo(i).ToDictionary(p => p.Key, p => p.Value.Replace("\\", "\\\\").Replace("\"", "\\\""));
+                Dictionary<string, string> sign = GetSignInfo(i).ToDictionary(p => p.Key, p => p.Value.Replace("\\", "\\\\").Replace("\"", "\\\""));
                 retJson += "{\"印章名称\":\"" + sign["印章名称"] + "\",\"公司名称\":\"" + sign["公司名称"] + "\",\"证书名称\":\"" + sign["证书名称"] + "\",\"证书序列号\":\"" + sign["证书序列号"] + "\",\"证书数据\":\"" + sign["证书数据"] + "\",\"盖章时间\":\"" + sign["盖章时间"] + "\"}";
                 // The comma goes between entries only; with zero seals the result is "[]".
                 if (i != num - 1)
