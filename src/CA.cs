@@ -110,15 +110,15 @@ namespace SZCA
         }
         public string GetSignList()
         {
-            int num = frm.szca.SZCA_GetSealCount();
+            int sealCount = frm.szca.SZCA_GetSealCount();
             // Backslashes and quotes in the field values are escaped, so the JSON text stays valid.
             string retJson = "[";
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < sealCount; i++)
             {
                 Dictionary<string, string> sign = GetSignInfo(i).ToDictionary(p => p.Key, p => p.Value.Replace("\\", "\\\\").Replace("\"", "\\\""));
                 retJson += "{\"印章名称\":\"" + sign["印章名称"] + "\",\"公司名称\":\"" + sign["公司名称"] + "\",\"证书名称\":\"" + sign["证书名称"] + "\",\"证书序列号\":\"" + sign["证书序列号"] + "\",\"证书数据\":\"" + sign["证书数据"] + "\",\"盖章时间\":\"" + sign["盖章时间"] + "\"}";
                 // The comma goes between entries only; with zero seals the result is "[]".
-                if (i != num - 1)
+                if (i != sealCount - 1)
                 {
                     retJson += ",";
                 }
@@ -154,8 +154,8 @@ namespace SZCA
 
             // A return of 0 means no certificate passed the CSP and filter set above, so the
             // signing form is unusable and the caller gets an exception instead.
-            int num = frmlo.szca.AxSetKeyStoreP1();
-            if (num == 0)
+            int certCount = frmlo.szca.AxSetKeyStoreP1();
+            if (certCount == 0)
             {
 
                 throw new Exception("无法获取证书。\n\r尝试解决：\n\r1、请确认深圳CA证书管理工具已经启动\n\r2、请确认是否已经插入USBKEY");
